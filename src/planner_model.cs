@@ -161,14 +161,19 @@ namespace Route_Planner
 
                     Solid3d solid = new Solid3d();
 
+                    Entity scaled_arrow = arrow.GetTransformedCopy(scale_matrix);
                     DBObjectCollection dBObjects = new DBObjectCollection
                     {
-                         arrow.GetTransformedCopy(scale_matrix).GetTransformedCopy(dis_matrix)
+                         scaled_arrow.GetTransformedCopy(dis_matrix)
                     };
+                    scaled_arrow.Dispose();
 
                     // A single closed curve yields one region, which is what index 0 relies on.
                     DBObjectCollection curvesregion = Region.CreateFromCurves(dBObjects);
                     solid.Extrude((Region)curvesregion[0], side_length / 10, 0);
+                    // The curve copy and its regions are only needed to build the solid.
+                    foreach (DBObject obj in dBObjects) obj.Dispose();
+                    foreach (DBObject obj in curvesregion) obj.Dispose();
                     solid.Layer = Layer_Handler.GetLayer(db, "Route_Directional_3D");
                     solid.Color = Color.FromColorIndex(ColorMethod.ByAci, 0);
 
@@ -340,7 +345,7 @@ namespace Route_Planner
                 }
                 else
                 {
-                    int unit_dis = (int)(distance / divider);
+                    double unit_dis = distance / divider;
                     for (int j = 1; j < divider; j++)
                     {
                         Point3d np = p1.Add(vector.MultiplyBy(j * unit_dis));

@@ -84,10 +84,12 @@ namespace Autodesk.AutoCAD.DatabaseServices
         public void Dispose() { }
     }
 
-    public abstract class DBObject
+    /// <summary>Holds nothing native here, so Dispose has nothing to free.</summary>
+    public abstract class DBObject : IDisposable
     {
         public ObjectId ObjectId { get; internal set; }
         public Handle Handle { get { return ObjectId.Handle; } }
+        public void Dispose() { }
     }
 
     public class DBObjectCollection : Collection<DBObject> { }

@@ -76,16 +76,18 @@ namespace Route_Planner.Tests
         [Fact]
         public void Undirectional_places_spheres_by_the_route_rules_on_the_polyline_layer()
         {
-            // Segments of 500 (under the minimum), 1500 (within the maximum) and 6000 (split in three).
-            string poly = AddPolyline("Pipes", 100, 0, 0, 500, 0, 500, 1500, 6500, 1500);
+            // Segments of 500 (under the minimum), 1500 (within the maximum), 6000 and 5000 (each split in three).
+            string poly = AddPolyline("Pipes", 100, 0, 0, 500, 0, 500, 1500, 6500, 1500, 6500, 6500);
             string circle = Add(new Circle(new Point3d(0, 0, 0), new Vector3d(0, 0, 1), 300));
 
             BlockReference[] refs = Generate(Settings(false, "mm", 2), poly + " " + circle + "\n");
 
-            Assert.Equal(3, refs.Length);
+            Assert.Equal(5, refs.Length);
             AssertPlaced(refs[0], 500, 750, 100, Math.PI / 2, 2);
             AssertPlaced(refs[1], 2500, 1500, 100, 0, 2);
             AssertPlaced(refs[2], 4500, 1500, 100, 0, 2);
+            AssertPlaced(refs[3], 6500, 1500 + 5000.0 / 3, 100, Math.PI / 2, 2);
+            AssertPlaced(refs[4], 6500, 1500 + 10000.0 / 3, 100, Math.PI / 2, 2);
             Assert.All(refs, br => Assert.Equal(("Undirectional-Route-Symbol", "Pipes"), (br.Name, br.Layer)));
             Assert.Equal(new[] { "Route_Undirectional_2D", "Route_Undirectional_2D", "Route_Undirectional_2D", "Route_Undirectional_3D" },
                 PartLayers("Undirectional-Route-Symbol"));
