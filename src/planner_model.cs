@@ -309,7 +309,7 @@ namespace Route_Planner
         /// polyline's elevation. Each returned point carries that segment's unit direction. Returns
         /// null only for a null polyline.
         /// </summary>
-        public static Tuple<Point3d, Vector3d>[] calcululate_route_points(Polyline poly, double maximum_distance, double minimum_distance)
+        public static Tuple<Point3d, Vector3d>[] calculate_route_points(Polyline poly, double maximum_distance, double minimum_distance)
         {
             List<Tuple<Point3d, Vector3d>> route_points = new List<Tuple<Point3d, Vector3d>>();
             if (poly == null) return null;
@@ -381,7 +381,7 @@ namespace Route_Planner
                 if (poly == null) { continue; }
 
                 Tuple<Point3d, Vector3d>[] route_points =
-                    calcululate_route_points(poly, max_dist ,min_dist);
+                    calculate_route_points(poly, max_dist ,min_dist);
 
                 if (route_points != null)
                 {
