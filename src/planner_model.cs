@@ -256,8 +256,8 @@ namespace Route_Planner
                     Matrix3d mt = br.BlockTransform;
                     // Turns the reference 180° about its own Z axis through its insertion point.
                     // The arrow then points the other way without leaving its spot.
-                    Matrix3d mirror =  Matrix3d.Rotation(Math.PI, mt.CoordinateSystem3d.Zaxis, mt.CoordinateSystem3d.Origin);
-                    br.TransformBy(mirror);
+                    Matrix3d half_turn =  Matrix3d.Rotation(Math.PI, mt.CoordinateSystem3d.Zaxis, mt.CoordinateSystem3d.Origin);
+                    br.TransformBy(half_turn);
                 }
                 trans.Commit();
             }
