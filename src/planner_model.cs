@@ -120,9 +120,9 @@ namespace Route_Planner
 
             Database db = HostApplicationServices.WorkingDatabase;
 
-            using (Transaction trans = HostApplicationServices.WorkingDatabase.TransactionManager.StartTransaction())
+            using (Transaction trans = db.TransactionManager.StartTransaction())
             {
-                ObjectId id_block_table = HostApplicationServices.WorkingDatabase.BlockTableId;
+                ObjectId id_block_table = db.BlockTableId;
                 BlockTable bt = trans.GetObject(id_block_table, OpenMode.ForRead) as BlockTable;
 
                 if (bt.Has(name))
@@ -390,7 +390,7 @@ namespace Route_Planner
                     HostApplicationServices.WorkingDatabase.TransactionManager.StartTransaction())
                     {
                         HostApplicationServices.WorkingDatabase.TransactionManager.QueueForGraphicsFlush();
-                        List<ObjectId> curr_ids = Block_Functions.Block_Handler.Insert_MS_Blk_Instances(route_points, id_block);
+                        List<ObjectId> curr_ids = Block_Handler.Insert_MS_Blk_Instances(route_points, id_block);
                         all_ids.AddRange(curr_ids);
 
                         // Post-Processing Workflow //
